@@ -1,0 +1,9 @@
+namespace cliext
+{
+    class SentinelKey
+    {
+        public SentinelKey()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace cliext
+{
+    class SentinelLink
+    {
+        public SentinelLink()
+        {
+        }
+    }
+}

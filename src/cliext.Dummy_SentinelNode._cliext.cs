@@ -1,0 +1,9 @@
+namespace cliext
+{
+    class SentinelNode
+    {
+        public SentinelNode()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace cliext
+{
+    class SentinelOutput
+    {
+        public SentinelOutput()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace cliext
+{
+    struct EnabledFlag
+    {
+        static public bool value = true;
+    }
+}
