@@ -6,7 +6,7 @@ namespace WdtAppMgr
 {
     public class WDTAppManager : System.IDisposable
     {
-        void RestartProcessLoop()
+        public void RestartProcessLoop()
         {
             this.RestartTaskMonitoring_.Set();
 
@@ -18,6 +18,14 @@ namespace WdtAppMgr
             maxApplicationLimit_ = 10000;
             cts_ = null;
             RestartTaskMonitoring_ = null;
+            appList_ = new cliext.ApplicationList();
+        }
+
+        static WDTAppManager instance_ = new WDTAppManager();
+
+        public static WDTAppManager GetInstance()
+        {
+            return instance_;
         }
 
         cliext.ApplicationList appList_ = default(cliext.ApplicationList);
@@ -30,6 +38,10 @@ namespace WdtAppMgr
 
         void ReleaseManagedResources()
         {
+            if (this.cts_ != null)
+            {
+                this.cts_.Cancel();
+            }
         }
 
         public cliext.ApplicationList GetApps()
@@ -40,6 +52,64 @@ namespace WdtAppMgr
         public int GetApplicationLimit()
         {
             return this.maxApplicationLimit_;
+        }
+
+        public void StartMonitoring(int pollingIntervalSeconds)
+        {
+            this.cts_ = new System.Threading.CancellationTokenSource();
+            this.RestartTaskMonitoring_ = new System.Threading.AutoResetEvent(false);
+            System.Threading.Thread thread = new System.Threading.Thread(new WDTAppManagerHelper(this, pollingIntervalSeconds, this.cts_.Token, this.RestartTaskMonitoring_).ControlHandler);
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        internal void ControlHandler(int pollingIntervalSeconds, System.Threading.CancellationToken cancellation, System.Threading.AutoResetEvent restart)
+        {
+            while (!cancellation.IsCancellationRequested)
+            {
+                System.Threading.Thread thread = new System.Threading.Thread(new WDTAppManagerHelper(this, pollingIntervalSeconds, cancellation, restart).StartMonitoringApplication);
+                thread.IsBackground = true;
+                thread.Start();
+                thread.Join();
+            }
+        }
+
+        internal void StartMonitoringApplication(int pollingIntervalSeconds, System.Threading.CancellationToken cancellation, System.Threading.AutoResetEvent restart)
+        {
+            do
+            {
+                foreach (WDTApplication app in this.appList_.ToArray())
+                {
+                    if (!app.MonitoringEnabled)
+                    {
+                        continue;
+                    }
+
+                    app.PreviousState = app.State;
+                    app.State = (System.Diagnostics.Process.GetProcessesByName(app.Name).Length > 0) ? APPLICATION_STATE.RUNNING : APPLICATION_STATE.STOPPED;
+
+                    if (app.State == APPLICATION_STATE.RUNNING)
+                    {
+                        app.FirstFailureFlag = true;
+                        continue;
+                    }
+
+                    int now = System.Environment.TickCount / 1000;
+                    if (app.FirstFailureFlag)
+                    {
+                        app.FirstFailureFlag = false;
+                        app.StartTimeOfFailure = now;
+                    }
+
+                    if (now - app.StartTimeOfFailure >= app.TimeOutValue && app.FailureCount < app.FailureMax)
+                    {
+                        app.FailureCount++;
+                        app.FirstFailureFlag = true;
+                        System.Diagnostics.Process.Start(app.Path);
+                    }
+                }
+            }
+            while (System.Threading.WaitHandle.WaitAny(new System.Threading.WaitHandle[] { restart, cancellation.WaitHandle }, pollingIntervalSeconds * 1000) == System.Threading.WaitHandle.WaitTimeout);
         }
 
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]bool disposing)

@@ -1,0 +1,8 @@
+namespace WdtAppMgr
+{
+    public enum APPLICATION_STATE
+    {
+        STOPPED,
+        RUNNING
+    }
+}

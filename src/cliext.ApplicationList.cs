@@ -1,0 +1,6 @@
+namespace cliext
+{
+    public class ApplicationList : System.Collections.Generic.List<WdtAppMgr.WDTApplication>
+    {
+    }
+}
