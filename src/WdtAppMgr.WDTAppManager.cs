@@ -105,7 +105,16 @@ namespace WdtAppMgr
                     {
                         app.FailureCount++;
                         app.FirstFailureFlag = true;
-                        System.Diagnostics.Process.Start(app.Path);
+                        try
+                        {
+                            System.Diagnostics.Process.Start(app.Path);
+                        }
+                        catch (System.ComponentModel.Win32Exception)
+                        {
+                        }
+                        catch (System.InvalidOperationException)
+                        {
+                        }
                     }
                 }
             }

@@ -108,13 +108,15 @@ namespace WdtAppMgr.Tests
             WDTApplication ignored = Failed(this.MakeApplication());
             ignored.MonitoringEnabled = false;
             ignored.State = APPLICATION_STATE.RUNNING;
+            WDTApplication missing = Failed(new WDTApplication("wdtmissing", System.IO.Path.Combine(this.dir_, "missing")));
             WDTApplication restarted = Failed(this.MakeApplication());
-            this.manager_.GetApps().AddRange(new WDTApplication[] { running, exhausted, ignored, restarted });
+            this.manager_.GetApps().AddRange(new WDTApplication[] { running, exhausted, ignored, missing, restarted });
 
             this.manager_.StartMonitoring(3600);
 
             Assert.True(Eventually(() => Running(restarted)));
             Assert.Equal((1, true), (restarted.FailureCount, restarted.FirstFailureFlag));
+            Assert.Equal(1, missing.FailureCount);
             Assert.Equal((APPLICATION_STATE.RUNNING, APPLICATION_STATE.STOPPED, true), (running.State, running.PreviousState, running.FirstFailureFlag));
             Assert.Equal((APPLICATION_STATE.STOPPED, 1, false), (exhausted.State, exhausted.FailureCount, Running(exhausted)));
             Assert.Equal((APPLICATION_STATE.RUNNING, 0, false), (ignored.State, ignored.FailureCount, Running(ignored)));
