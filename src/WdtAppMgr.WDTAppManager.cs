@@ -140,12 +140,12 @@ namespace WdtAppMgr
 
     class WDTAppManagerHelper
     {
-        public WDTAppManagerHelper(WDTAppManager realThis, int pollingIntervalSeconds, System.Threading.CancellationToken cancellation, System.Threading.AutoResetEvent restart)
+        public WDTAppManagerHelper(WDTAppManager owner, int pollingIntervalSeconds, System.Threading.CancellationToken cancellation, System.Threading.AutoResetEvent restart)
         {
             this.pollingIntervalSeconds_ = pollingIntervalSeconds;
             this.cancellation_ = cancellation;
             this.restart_ = restart;
-            this.owner_ = realThis;
+            this.owner_ = owner;
         }
 
         public void ControlHandler()

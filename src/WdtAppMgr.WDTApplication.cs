@@ -12,7 +12,7 @@ namespace WdtAppMgr
         int _failureMax;
         string _name;
         string _path;
-        bool _firstFalure;
+        bool _firstFailure;
         WdtAppMgr.APPLICATION_STATE _previousState;
         int _StartTimeOfFailure;
 
@@ -26,7 +26,7 @@ namespace WdtAppMgr
             _failureMax = 0;
             _name = System.String.Empty;
             _path = System.String.Empty;
-            _firstFalure = true;
+            _firstFailure = true;
             _previousState = default(WdtAppMgr.APPLICATION_STATE);
             _StartTimeOfFailure = 0;
 
@@ -34,7 +34,7 @@ namespace WdtAppMgr
                 this._path = data._path;
                 this._failureCount = data._failureCount;
                 this._failureMax = data._failureMax;
-                this._firstFalure = data._firstFalure;
+                this._firstFailure = data._firstFailure;
                 this._monitoringEnabled = data._monitoringEnabled;
                 this._ledMonitoringEnabled = data._ledMonitoringEnabled;
                 this._previousState = data._previousState;
@@ -54,7 +54,7 @@ namespace WdtAppMgr
             _failureMax = 0;
             _name = System.String.Empty;
             _path = System.String.Empty;
-            _firstFalure = true;
+            _firstFailure = true;
             _previousState = default(WdtAppMgr.APPLICATION_STATE);
             _StartTimeOfFailure = 0;
             this._name = applicationName;
@@ -71,7 +71,7 @@ namespace WdtAppMgr
             _failureMax = 0;
             _name = System.String.Empty;
             _path = System.String.Empty;
-            _firstFalure = true;
+            _firstFailure = true;
             _previousState = default(WdtAppMgr.APPLICATION_STATE);
             _StartTimeOfFailure = 0;
         }
@@ -124,9 +124,9 @@ namespace WdtAppMgr
         public bool FirstFailureFlag
         {
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-            get { return _firstFalure; }
+            get { return _firstFailure; }
             [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-            set { _firstFalure = value; }
+            set { _firstFailure = value; }
         }
     }
 }
