@@ -9,8 +9,6 @@ namespace WdtAppMgr
         public void RestartProcessLoop()
         {
             this.RestartTaskMonitoring_.Set();
-
-            System.GC.KeepAlive(this);
         }
 
         WDTAppManager()
@@ -133,8 +131,6 @@ namespace WdtAppMgr
         {
             this.Dispose(true);
             System.GC.SuppressFinalize(this);
-
-            System.GC.KeepAlive(this);
         }
     }
 
@@ -151,15 +147,11 @@ namespace WdtAppMgr
         public void ControlHandler()
         {
             this.owner_.ControlHandler(pollingIntervalSeconds_, cancellation_, restart_);
-
-            System.GC.KeepAlive(this);
         }
 
         public void StartMonitoringApplication()
         {
             this.owner_.StartMonitoringApplication(pollingIntervalSeconds_, cancellation_, restart_);
-
-            System.GC.KeepAlive(this);
         }
 
         int pollingIntervalSeconds_ = default(int);

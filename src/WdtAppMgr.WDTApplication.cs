@@ -40,8 +40,6 @@ namespace WdtAppMgr
                 this._previousState = data._previousState;
                 this._state = data._state;
                 this._timeOutValue = data._timeOutValue;
-
-            System.GC.KeepAlive(this);
         }
 
         public WDTApplication(string applicationName, string applicationPath)
