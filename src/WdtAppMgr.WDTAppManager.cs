@@ -119,7 +119,7 @@ namespace WdtAppMgr
             while (System.Threading.WaitHandle.WaitAny(new System.Threading.WaitHandle[] { restart, cancellation.WaitHandle }, pollingIntervalSeconds * 1000) == System.Threading.WaitHandle.WaitTimeout);
         }
 
-        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {

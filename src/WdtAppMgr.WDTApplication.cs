@@ -95,17 +95,13 @@ namespace WdtAppMgr
 
         public bool MonitoringEnabled
         {
-            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get { return _monitoringEnabled; }
-            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set { _monitoringEnabled = value; }
         }
 
         public bool LedMonitoringEnabled
         {
-            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get { return _ledMonitoringEnabled; }
-            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set { _ledMonitoringEnabled = value; }
         }
 
@@ -121,9 +117,7 @@ namespace WdtAppMgr
 
         public bool FirstFailureFlag
         {
-            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get { return _firstFailure; }
-            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set { _firstFailure = value; }
         }
     }
